@@ -21,7 +21,7 @@ namespace DrareNex
         public static SlideShowView currentView;
         public static String processOutput;
 
-        private static void CopyDirectory(String dirName, String newDir)
+        public static void CopyDirectory(String dirName, String newDir)
         {
             // If the destination directory doesn't exist, create it.
             if (Directory.Exists(newDir) == false)

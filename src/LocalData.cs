@@ -10,7 +10,6 @@ using System.Threading;
 using System.Diagnostics;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
-using Microsoft.Office.Tools;
 using ShockwaveFlashObjects;
 using System.Drawing;
 
@@ -234,21 +233,6 @@ namespace DrareNex
 			InsertPicture(App, openFileDialog1.FileName, "", Path.GetExtension(openFileDialog1.FileName).Substring(1), "");
 		}
 
-		public class WindowWrapper : System.Windows.Forms.IWin32Window
-		{
-			public WindowWrapper(System.IntPtr handle)
-			{
-				_hwnd = handle;
-			}
-
-			public System.IntPtr Handle
-			{
-				get { return _hwnd; }
-			}
-
-			private System.IntPtr _hwnd;
-		}
-
 		private static void InsertMovieFile(Microsoft.Office.Interop.PowerPoint.Application App, string videoFilePath)
 		{
 			//show confirm dialog
@@ -353,6 +337,12 @@ namespace DrareNex
 					(mac.Width - w) / 2, (mac.Height - h) / 2, w, h);
 				image.Dispose();
 			}
+		}
+
+		public static Microsoft.Office.Interop.Word.InlineShape CreatePicture(string fileName, Microsoft.Office.Interop.Word.Document doc, Microsoft.Office.Interop.Word.Range range, bool linkToFile)
+		{
+			object link = linkToFile, save = !linkToFile, at = range;
+			return doc.InlineShapes.AddPicture(fileName, ref link, ref save, ref at);
 		}
 
 		public static void InsertLibrary(Microsoft.Office.Interop.PowerPoint.Application App)
@@ -646,5 +636,20 @@ namespace DrareNex
 				}
 			}
 		}
+	}
+
+	public class WindowWrapper : System.Windows.Forms.IWin32Window
+	{
+		public WindowWrapper(System.IntPtr handle)
+		{
+			_hwnd = handle;
+		}
+
+		public System.IntPtr Handle
+		{
+			get { return _hwnd; }
+		}
+
+		private System.IntPtr _hwnd;
 	}
 }

@@ -105,7 +105,7 @@ namespace DrareNex
 
 		//------ Action -------
 
-		public static string userid = "", username = "", usergender = "", useraddress = "", useroffice = "", usersession = "";
+		public static string userid = "", username = "", usergender = "", useraddress = "", useroffice = "", usersession = "", userprovince = "";
 		public static string allowLog = "false";
 
 
@@ -299,6 +299,7 @@ namespace DrareNex
 			usergender = userData.GetAttribute("gender");
 			useraddress = userData.GetAttribute("school");
 			useroffice = userData.GetAttribute("office");
+			userprovince = userData.GetAttribute("province");
 			usersession = userData.GetAttribute("session");
 			unreadMsg = int.Parse(userData.GetAttribute("unread"));
 
