@@ -746,7 +746,7 @@ namespace DrareNex
             node.SetAttribute("Answer1", "Đúng");
             node.SetAttribute("Answer2", "Sai");
             node.SetAttribute("Columns", "4");
-            node.SetAttribute("Result", node.GetAttribute("Result") == "true" ? "1" : "2");
+            node.SetAttribute("Result", node.GetAttribute("Result") == "true" || node.GetAttribute("Result") == "1" ? "1" : "2");
             CreateChoice(node, ItemId);
         }
 

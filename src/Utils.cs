@@ -65,6 +65,7 @@ namespace DrareNex
 			CmdProcess.StartInfo.Arguments = plgName + " \"" + param + "\" \"" + packPath + "\" \"" + title + "\"";
 			CmdProcess.StartInfo.UseShellExecute = false;
 			CmdProcess.StartInfo.RedirectStandardOutput = true;
+			CmdProcess.StartInfo.StandardOutputEncoding = Encoding.UTF8;
 			CmdProcess.Start();
 			CmdProcess.WaitForExit();
 			processOutput = CmdProcess.StandardOutput.ReadLine();

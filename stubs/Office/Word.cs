@@ -130,19 +130,19 @@ namespace Microsoft.Office.Interop.Word
 
 		public void InsertParagraphAfter()
 		{
-			int s = start;
-			doc.Replace(null, end, end, "\r");
+			int s = start, e = end;
+			doc.Replace(null, e, e, "\r");
 			start = s;
-			end++;
+			end = e + 1;
 		}
 
 		// The break goes after the range, which then covers it.
 		public void InsertBreak(ref object Type)
 		{
-			int s = start;
-			doc.Replace(null, end, end, "\f");
+			int s = start, e = end;
+			doc.Replace(null, e, e, "\f");
 			start = s;
-			end++;
+			end = e + 1;
 		}
 
 		public int MoveEnd(ref object Unit, ref object Count)

@@ -10,6 +10,7 @@ static class PluginEditor
 {
 	static int Main(string[] args)
 	{
+		Console.InputEncoding = Console.OutputEncoding = new System.Text.UTF8Encoding(false);
 		string plgName = args.Length > 0 ? args[0] : "", param = args.Length > 1 ? args[1] : "";
 		string packPath = args.Length > 2 ? args[2] : "", title = args.Length > 3 ? args[3] : "";
 		Console.Error.WriteLine("[" + title + "] " + plgName + " " + param + (packPath != "" ? " -> " + packPath : ""));
