@@ -102,11 +102,19 @@ namespace DrareNex.Tests
 		}
 
 		// A saved presentation in a folder of its own, opened in a new PowerPoint.
+		// PowerPoint's window, the owner of the add-in's dialogs.
+		public static PowerPoint.Application App()
+		{
+			var app = new PowerPoint.Application();
+			app.ActiveWindow.HWND = (int)new Form().Handle;
+			return app;
+		}
+
 		public static PowerPoint.Presentation Open(string slides, PowerPoint.Application app = null, string name = "Lesson.pptx")
 		{
 			string file = Path.Combine(Temp(), name);
 			File.WriteAllText(file, "<Presentation><Master Width=\"720\" Height=\"540\"/>" + slides + "</Presentation>");
-			return (app ?? new PowerPoint.Application()).Presentations.Open(file, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+			return (app ?? App()).Presentations.Open(file, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
 		}
 
 		// The add-in as PowerPoint loads it, on a new Application.

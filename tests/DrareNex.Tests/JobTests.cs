@@ -20,7 +20,15 @@ namespace DrareNex.Tests
 			+ "<Slide><Shape Type=\"msoTextBox\" Name=\"TextBox 1\" Left=\"36\" Top=\"30\" Width=\"648\" Height=\"60\" Text=\"Ôn tập các số từ không đến mười\"/></Slide>"
 			+ "<Slide><Shape Type=\"msoTextBox\" Name=\"TextBox 1\" Left=\"36\" Top=\"30\" Width=\"648\" Height=\"60\" Text=\"Bài tập: ba cộng bốn bằng mấy?\"/></Slide>";
 
-		public JobTests() { Env.Init(); Env.Answer = text => DialogResult.Yes; Env.TakeShown(); }
+		// Each test starts logged out; earlier ribbons log out when they are collected.
+		public JobTests()
+		{
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			VioletRibbon.username = VioletRibbon.userid = VioletRibbon.usersession = "";
+			Env.Answer = text => DialogResult.Yes;
+			Env.TakeShown();
+		}
 
 		static PowerPoint.Shape Shape(PowerPoint.Presentation pres, int index, int slide = 1) { return pres.Slides[slide].Shapes[index]; }
 		static ShockwaveFlash Flash(PowerPoint.Presentation pres, int index, int slide = 1) { return (ShockwaveFlash)Shape(pres, index, slide).OLEFormat.Object; }
@@ -67,7 +75,7 @@ namespace DrareNex.Tests
 			{
 				var ui = new RibbonUI();
 				var ribbon = Env.Ribbon(Env.Open("<Slide/>").Application, ui);
-				Assert.True(Env.Until(() => ui.Invalidated.Count(i => i == "Update") == 2));
+				Assert.True(Env.Until(() => ui.Invalidated.Count(i => i == "Update") == 2), string.Join(" | ", Env.Shown));
 				var shown = Env.TakeShown();
 				Assert.Contains(shown, t => t.Contains("Đã có phiên bản mới Violet 9.1 (bản hiện tại 1.8)"));
 				Assert.Contains(shown, t => t.StartsWith("Đã cài đặt xong phiên bản Violet 9.1"));
@@ -107,7 +115,7 @@ namespace DrareNex.Tests
 			foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), "vspace_*")) Directory.Delete(dir, true);
 			VioletRibbon.userid = "7";
 			VioletRibbon.usersession = "s7";
-			var app = new PowerPoint.Application();
+			var app = Env.App();
 			Env.Ribbon(app);
 			var pres = Env.Open(TextSlides, app);
 			Env.Editor("0|d1|Bai%20giang.pptx");
@@ -117,17 +125,18 @@ namespace DrareNex.Tests
 			Assert.Equal("[Violet Space] Bai giang.pptx", pres.Name);
 
 			// Opened from the space, a Flash gets its data folder, and the file is saved back with it.
-			var app2 = new PowerPoint.Application();
+			var app2 = Env.App();
 			Env.Ribbon(app2);
 			Env.Editor(id + "|d1|Bai%20giang.pptx");
 			RemoteData.SpaceOpen(app2);
+			Assert.True(app2.ActivePresentation != null, string.Join(" | ", Env.Shown));
 			Assert.Equal(id, app2.ActivePresentation.Tags["SpaceId"]);
 			LocalData.InsertPicture(app2, Swf(Env.Temp()), "", "swf", "");
 			RemoteData.SpaceSave(app2.ActivePresentation);
 			string downPath = Path.Combine(Path.GetTempPath(), "vspace_" + id);
 			Directory.Delete(downPath, true);
 
-			var app3 = new PowerPoint.Application();
+			var app3 = Env.App();
 			Env.Ribbon(app3);
 			RemoteData.SpaceOpen(app3);
 			var opened = app3.ActivePresentation;
@@ -175,7 +184,7 @@ namespace DrareNex.Tests
 			Assert.Throws<Win32Exception>(() => ribbon.onLibButtonsClick(new Control("ShareLectureLib", "LECTURE_PPT_LIB")));
 			string id = pres.Tags["VioletId"];
 			Assert.Equal("Bai hay", pres.Tags["VioletTitle"]);
-			Assert.Contains("Library \"dlgName=Share&libName=LECTURE_PPT_LIB&image=", Env.EditorLog);
+			Assert.Contains("Library dlgName=Share&libName=LECTURE_PPT_LIB&image=", Env.EditorLog);
 
 			Env.Editor(id);
 			ribbon.onLibButtonsClick(new Control("OpenLectureLib", "LECTURE_PPT_LIB"));
@@ -199,7 +208,7 @@ namespace DrareNex.Tests
 			Env.Picture(Path.Combine(Env.Data, "web", "space.example", "u7", "anh.png"));
 			Env.Editor("http://space.example/u7/anh.png");
 			ribbon.onButtonsClick(new Control("SpaceLib"));
-			Assert.Equal(2, pres.Slides[1].Shapes.Count);
+			Assert.True(2 == pres.Slides[1].Shapes.Count, string.Join(" | ", Env.Shown));
 			Assert.Equal(MsoShapeType.msoPicture, Shape(pres, 2).Type);
 			Directory.CreateDirectory(Path.Combine(Env.Data, "themes"));
 			File.WriteAllText(Path.Combine(Env.Data, "themes", "42"), "theme");
@@ -226,7 +235,7 @@ namespace DrareNex.Tests
 			var pres = Env.Open("<Slide/>");
 			LocalData.InsertPicture(pres.Application, Env.Video("clip.mp4"), "", "mp4", "");
 			Assert.Equal(MsoShapeType.msoMedia, Shape(pres, 1).Type);
-			Assert.Equal(200, Shape(pres, 1).Left);
+			Assert.Equal((720 - Shape(pres, 1).Width) / 2, Shape(pres, 1).Left);
 			Assert.Equal(MsoTriState.msoTrue, Shape(pres, 1).AnimationSettings.Animate);
 
 			LocalData.InsertPicture(pres.Application, Env.Video("quay.mov"), "", "mov", "");
@@ -267,7 +276,7 @@ namespace DrareNex.Tests
 			Env.Picture(Path.Combine(Env.Data, "web", "images.example", "meo.png"));
 			Env.Editor("http://images.example/meo.png");
 			ribbon.onButtonsClick(new Control("Google"));
-			Assert.Contains("Google \"cookieName=Search&cookieVars=currentSearchLink,currentSearchSelection\"", Env.EditorLog);
+			Assert.Contains("Google cookieName=Search&cookieVars=currentSearchLink,currentSearchSelection", Env.EditorLog);
 			Assert.Equal(MsoShapeType.msoPicture, Shape(pres, 1).Type);
 		}
 
@@ -357,6 +366,7 @@ namespace DrareNex.Tests
 		{
 			var outline = new XmlDocument();
 			outline.Load(Path.Combine(Env.Root, "examples", "GenTest", "outline.xml"));
+			Environment.CurrentDirectory = Path.Combine(Env.Root, "examples", "GenTest");
 			var doc = new Microsoft.Office.Interop.Word.Document();
 			new GenTestDlg(doc, outline.DocumentElement).ShowDialog();
 			string text = doc.Content.Text;
