@@ -47,10 +47,11 @@ namespace Microsoft.Office.Interop.Word
 		public Tables Tables { get { return new Tables(this); } }
 		public InlineShapes InlineShapes { get { return new InlineShapes(this); } }
 
-		// Replaces [start, end) with text; the acting range then covers the new text and every
-		// other range moves as Word's do.
+		// Replaces [start, end) with text (a line feed is a paragraph mark, as in Word); the acting
+		// range then covers the new text and every other range moves as Word's do.
 		internal void Replace(Range acting, int start, int end, string text)
 		{
+			text = text.Replace("\r\n", "\r").Replace('\n', '\r');
 			var fmt = (start == end && start > 0 ? Format[start - 1] : Format[Math.Min(start, Format.Count - 1)]).Copy();
 			Text.RemoveRange(start, end - start);
 			Format.RemoveRange(start, end - start);

@@ -53,9 +53,11 @@ namespace DrareNex.Tests
 
 		public static void Init() { }
 
-		public static void Register()
+		// Violet's registration as its setup writes it. Mono keeps the registry it has read, so a
+		// test that changes it does so in this process.
+		public static void Register(string folder = null)
 		{
-			Run("mono", "\"" + Violet + "/ViOLET.exe\" /regserver");
+			Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Software\Drarino\ViOLET\shell\Open\command").SetValue("", "\"" + (folder ?? Violet) + "\\ViOLET.exe\" %1");
 			Utils.ReadVioletPath();
 		}
 
