@@ -64,15 +64,19 @@ static class Program
 			catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
 		}
 
-		// The add-in's own threads: the version check and the slide show timer.
+		// The slide show timer, then at the exit, once the add-in's own threads (the version
+		// check) have ended, the ribbon as they left it and the presentations.
 		for (int i = 0; i < 30; i++)
 		{
 			System.Windows.Forms.Application.DoEvents();
 			Thread.Sleep(50);
 		}
-		Redraw();
-		foreach (PowerPoint.Presentation pres in app.Presentations) Print(pres);
 		window.Close();
+		AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+		{
+			Redraw();
+			foreach (PowerPoint.Presentation pres in app.Presentations) Print(pres);
+		};
 		return 0;
 	}
 

@@ -67,25 +67,27 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J2_NewerVersionPromptsAndTheUpdateInstallsIt()
+		public void J2_NewerVersionPromptsAndTheUpdateButtonInstallsIt()
 		{
 			File.Copy(Path.Combine(Env.Violet, "ViOLET.exe"), Path.Combine(Env.Data, "Violet_Setup.exe"), true);
 			File.WriteAllText(Path.Combine(Env.Data, "release.txt"), "version=9.1\nlevel=1\nsetup=Violet_Setup.exe\n");
 			try
 			{
+				Env.Answer = text => text.StartsWith("Đã có phiên bản mới") ? DialogResult.No : DialogResult.Yes;
 				var ui = new RibbonUI();
 				var ribbon = Env.Ribbon(Env.Open("<Slide/>").Application, ui);
-				Assert.True(Env.Until(() => ui.Invalidated.Count(i => i == "Update") == 2), string.Join(" | ", Env.Shown));
+				Assert.True(Env.Until(() => ui.Invalidated.Contains("Update")));
+				Assert.Contains("Đã có phiên bản mới Violet 9.1 (bản hiện tại 1.8), bạn có muốn nâng cấp ngay bây giờ không?", Env.TakeShown());
+				Assert.True(ribbon.getUpdateVisible(new Control("Update")));
+
+				ribbon.onUpdateSoftware(new Control("Update"));
 				var shown = Env.TakeShown();
-				Assert.Contains(shown, t => t.Contains("Đã có phiên bản mới Violet 9.1 (bản hiện tại 1.8)"));
+				Assert.Contains("Bạn có muốn nâng cấp từ phiên bản Violet 1.8 lên thành Violet 9.1 không?", shown);
 				Assert.Contains(shown, t => t.StartsWith("Đã cài đặt xong phiên bản Violet 9.1"));
 				Assert.False(ribbon.getUpdateVisible(new Control("Update")));
+				Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "Violet_Setup.exe")));
 			}
-			finally
-			{
-				File.Delete(Path.Combine(Env.Data, "release.txt"));
-				Env.Register();
-			}
+			finally { File.Delete(Path.Combine(Env.Data, "release.txt")); }
 		}
 
 		[Fact]

@@ -34,7 +34,7 @@ static class Violet
 		if (args.Length == 1 && File.Exists(args[0]))
 		{
 			XmlDocument doc = Load(args[0]);
-			Console.WriteLine("Violet: " + doc.DocumentElement.GetAttribute("Title") + ", " + doc.GetElementsByTagName("ITEM_INFO").Count + " trang");
+			Console.WriteLine("Violet: " + doc.DocumentElement.GetAttribute("Title") + ", " + doc.SelectNodes("//SECTION_INFO/ITEM_INFO").Count + " trang");
 			return 0;
 		}
 		Console.Error.WriteLine("ViOLET.exe /regserver | /silent | /pack html|scormpak<ver>|scormdir<ver> <dest> <lecture> | <lecture>");
@@ -48,13 +48,13 @@ static class Violet
 		return doc;
 	}
 
-	// The lecture's files: every attribute value that names a file beside the lecture.
+	// The lecture's files: every attribute value that names a file in a folder beside the lecture.
 	static IEnumerable<string> DataFiles(string lecture)
 	{
 		string dir = Path.GetDirectoryName(Path.GetFullPath(lecture));
 		return Load(lecture).SelectNodes("//@*").Cast<XmlAttribute>()
 			.Select(a => a.Value.Replace('\\', '/'))
-			.Where(v => v != "" && !Path.IsPathRooted(v) && File.Exists(Path.Combine(dir, v)))
+			.Where(v => v.Contains("/") && !Path.IsPathRooted(v) && File.Exists(Path.Combine(dir, v)))
 			.Distinct();
 	}
 
