@@ -300,7 +300,7 @@ namespace DrareNex.Tests
 
 			Env.Editor("<QUIZ_INFO title=\"Sửa\"/>");
 			ribbon.onButtonsClick(new Control("EditTool"));
-			Assert.Contains("title=\"Sửa\"", File.ReadAllText(Path.Combine(package, "Scenario.xvl")));
+			Assert.Equal("Sửa", Load(Path.Combine(package, "Scenario.xvl")).SelectSingleNode("//PLUGIN/QUIZ_INFO/@title").Value);
 			Assert.Contains(Uri.EscapeDataString("Sửa"), Flash(pres, 1).Movie);
 
 			ribbon.onButtonsClick(new Control("DeleteTool"));
