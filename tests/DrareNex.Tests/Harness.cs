@@ -51,7 +51,16 @@ namespace DrareNex.Tests
 			answerer = new System.Threading.Timer(_ => AnswerForms(), null, 200, 200);
 		}
 
-		public static void Init() { }
+		// Each test starts logged out, with message boxes answered Yes; earlier ribbons log out
+		// when they are collected.
+		public static void Reset()
+		{
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			VioletRibbon.username = VioletRibbon.userid = VioletRibbon.usersession = "";
+			Answer = text => DialogResult.Yes;
+			TakeShown();
+		}
 
 		// Violet's registration as its setup writes it. Mono keeps the registry it has read, so a
 		// test that changes it does so in this process.

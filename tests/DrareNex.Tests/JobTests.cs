@@ -20,15 +20,7 @@ namespace DrareNex.Tests
 			+ "<Slide><Shape Type=\"msoTextBox\" Name=\"TextBox 1\" Left=\"36\" Top=\"30\" Width=\"648\" Height=\"60\" Text=\"Ôn tập các số từ không đến mười\"/></Slide>"
 			+ "<Slide><Shape Type=\"msoTextBox\" Name=\"TextBox 1\" Left=\"36\" Top=\"30\" Width=\"648\" Height=\"60\" Text=\"Bài tập: ba cộng bốn bằng mấy?\"/></Slide>";
 
-		// Each test starts logged out; earlier ribbons log out when they are collected.
-		public JobTests()
-		{
-			GC.Collect();
-			GC.WaitForPendingFinalizers();
-			VioletRibbon.username = VioletRibbon.userid = VioletRibbon.usersession = "";
-			Env.Answer = text => DialogResult.Yes;
-			Env.TakeShown();
-		}
+		public JobTests() { Env.Reset(); }
 
 		static PowerPoint.Shape Shape(PowerPoint.Presentation pres, int index, int slide = 1) { return pres.Slides[slide].Shapes[index]; }
 		static ShockwaveFlash Flash(PowerPoint.Presentation pres, int index, int slide = 1) { return (ShockwaveFlash)Shape(pres, index, slide).OLEFormat.Object; }

@@ -13,14 +13,7 @@ namespace DrareNex.Tests
 	// The rules that the jobs rest on.
 	public class RuleTests
 	{
-		public RuleTests()
-		{
-			GC.Collect();
-			GC.WaitForPendingFinalizers();
-			VioletRibbon.username = VioletRibbon.userid = VioletRibbon.usersession = "";
-			Env.Answer = text => DialogResult.Yes;
-			Env.TakeShown();
-		}
+		public RuleTests() { Env.Reset(); }
 
 		const string Flash = "Type=\"msoOLEControlObject\" OLEFormat.ProgID=\"ShockwaveFlash.ShockwaveFlash.10\"";
 
