@@ -112,7 +112,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 		internal Presentation Active;
 		internal Presentations(Application a) { app = a; }
 
-		public int Count { get { return list.Count; } }
 		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 
 		// A new presentation with one slide; it has no path until it is saved.

@@ -40,7 +40,6 @@ namespace Microsoft.Office.Interop.Word
 		internal List<WeakReference> Ranges = new List<WeakReference>();
 		internal List<OMath> Maths = new List<OMath>();
 		public PageSetup PageSetup = new PageSetup();
-		public List<InlineShape> Pictures = new List<InlineShape>();
 
 		public Range Content { get { return new Range(this, 0, Text.Count); } }
 		public Paragraphs Paragraphs { get { return new Paragraphs(this, null); } }
@@ -315,9 +314,7 @@ namespace Microsoft.Office.Interop.Word
 			r.Text = "\u0001";
 			float height;
 			using (var img = Image.FromFile(FileName)) height = img.Height * 72f / img.VerticalResolution;
-			var shape = new InlineShape { FileName = FileName, Range = r, height = height };
-			doc.Pictures.Add(shape);
-			return shape;
+			return new InlineShape { FileName = FileName, Range = r, height = height };
 		}
 	}
 
