@@ -188,7 +188,7 @@ namespace DrareNex.Tests
 		public void GenTestRendersEquationsTagsBlanksAndBreaks()
 		{
 			Word.Document doc;
-			string text = Generate("<test><q Id=\"5\" Type=\"blank-filling\" Question=\"Điền:\" Content=\"A ____ B&#10;C\\n\\nD &lt;b&gt;đậm&lt;/b&gt; x&lt;sup&gt;2&lt;/sup&gt; latex(a^(2)) = latex(b)\"><i Result=\"một\"/></q></test>", out doc);
+			string text = Generate("<test><q Id=\"5\" Type=\"blank-filling\" Question=\"Điền:\" Content=\"A ____ B&#10;C\\n\\nD &lt;b&gt;đậm&lt;/b&gt; x&lt;sup&gt;2&lt;/sup&gt; latex(a^(2)) = latex(b)\"><i Result=\"một\"/></q><q Id=\"6\" Type=\"true-false\" Question=\"Số 15 chia hết cho 3.\" Result=\"true\"/></test>", out doc);
 			string paper = text.Substring(0, text.IndexOf('\f'));
 			Assert.Contains("A (1)\u00A0" + new string('\u00A0', 16) + "  B\vC\rD đậm x2 a^(2) = b", paper);
 			Func<string, Word.Font> font = s => doc.Content.Characters[text.IndexOf(s) + 1].Font;
@@ -197,6 +197,9 @@ namespace DrareNex.Tests
 			Assert.Equal(4, doc.Content.OMaths.Count);
 			Assert.Contains("(1)\u00A0  một  ", text.Substring(text.IndexOf('\f')));
 			Assert.Equal(Word.WdColorIndex.wdBlack, doc.Content.Characters[text.LastIndexOf("một") + 1].HighlightColorIndex);
+			// The key marks a true statement's "Đúng", though the paper's pass rewrote its Result.
+			Assert.Equal(Word.WdColorIndex.wdBlack, doc.Content.Characters[text.LastIndexOf("Đúng") + 1].HighlightColorIndex);
+			Assert.Equal(Word.WdColorIndex.wdNoHighlight, doc.Content.Characters[text.LastIndexOf("Sai") + 1].HighlightColorIndex);
 
 			var range = doc.Content;
 			range.Text = "E=mc2 và H2O.";
