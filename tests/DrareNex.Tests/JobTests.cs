@@ -71,6 +71,7 @@ namespace DrareNex.Tests
 				Assert.True(Env.Until(() => ui.Invalidated.Contains("Update")));
 				Assert.Contains("Đã có phiên bản mới Violet 9.1 (bản hiện tại 1.8), bạn có muốn nâng cấp ngay bây giờ không?", Env.TakeShown());
 				Assert.True(ribbon.getUpdateVisible(new Control("Update")));
+				Env.Until(() => false, 1);  // the window settles after the prompt closes
 
 				ribbon.onUpdateSoftware(new Control("Update"));
 				var shown = Env.TakeShown();
