@@ -147,7 +147,7 @@ namespace DrareNex.Tests
 		public static string Video(string name, int seconds = 1)
 		{
 			string file = Path.Combine(Temp(), name);
-			Run("ffmpeg", "-loglevel quiet -f lavfi -i testsrc=duration=" + seconds + ":size=320x240:rate=10 -y \"" + file + "\"");
+			Run("ffmpeg", "-loglevel quiet -f lavfi -i testsrc=duration=" + seconds + ":size=640x360:rate=10 -y \"" + file + "\"");
 			return file;
 		}
 

@@ -230,14 +230,15 @@ namespace DrareNex.Tests
 			var pres = Env.Open("<Slide/>");
 			LocalData.InsertPicture(pres.Application, Env.Video("clip.mp4"), "", "mp4", "");
 			Assert.Equal(MsoShapeType.msoMedia, Shape(pres, 1).Type);
-			Assert.Equal((720 - Shape(pres, 1).Width) / 2, Shape(pres, 1).Left);
+			var shape = Shape(pres, 1);
+			Assert.Equal(new[] { 40f, 30f, 640f, 480f }, new[] { shape.Left, shape.Top, shape.Width, shape.Height });
 			Assert.Equal(MsoTriState.msoTrue, Shape(pres, 1).AnimationSettings.Animate);
 
 			LocalData.InsertPicture(pres.Application, Env.Video("quay.mov"), "", "mov", "");
 			string package = Path.Combine(pres.Path, "Lesson_data", "Package - quay");
 			Assert.True(File.Exists(Path.Combine(package, "Data", "quay.mp4")));
 			var media = (XmlElement)Load(Path.Combine(package, "Scenario.xvl")).SelectSingleNode("//MEDIA");
-			Assert.Equal("596", media.GetAttribute("width"));
+			Assert.Equal(new[] { "666", "374" }, new[] { media.GetAttribute("width"), media.GetAttribute("height") });
 			Assert.Equal("Data\\quay.mp4", media.GetAttribute("url"));
 			Assert.StartsWith("Lesson_data\\Package - quay\\Player.swf?nobkgnd=true&xvlcontent=", Flash(pres, 2).Movie);
 		}
