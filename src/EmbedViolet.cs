@@ -206,7 +206,7 @@ namespace DrareNex
                     String[] t = duration.Groups[1].Value.Split(new char[] { ':' });
                     // "00:01:30.50" gives 0*3600 + 1*60 + 30.5 = 90.5 seconds. A duration like
                     // "N/A" does not match the pattern, so the loop runs on and 0 is returned.
-                    return int.Parse(t[0]) * 3600 + int.Parse(t[1])*60 + float.Parse(t[2]);
+                    return int.Parse(t[0]) * 3600 + int.Parse(t[1])*60 + float.Parse(t[2], System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             return 0;
@@ -396,7 +396,7 @@ namespace DrareNex
                 media.SetAttribute("autoPlay", "true");
             if (hideCtrl)
                 media.SetAttribute("hideControl", "true");
-            media.SetAttribute("time", videoTime.ToString());
+            media.SetAttribute("time", videoTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
             // The url is relative to the package folder, matching the Data subfolder created by
             // InsertMovieFile.
             media.SetAttribute("url", flvFile);
@@ -541,7 +541,7 @@ namespace DrareNex
             if (returnFile.StartsWith("http://"))
             {
                 WebClient webClient = new WebClient();
-                String tempFile = Path.GetTempFileName() + "." + type;
+                String tempFile = Path.GetTempPath() + Path.GetRandomFileName() + "." + type;
                 webClient.DownloadFile(returnFile, tempFile);
                 InsertPicture(myPPT, tempFile, pageBreak, type, destPath);
                 File.Delete(tempFile);
@@ -584,8 +584,8 @@ namespace DrareNex
             // GetFullPath resolves ".." segments in Base before the comparison.
             String root = Path.GetFullPath(folder).TrimEnd('\\') + "\\";
             String full = Path.GetFullPath(path);
-            // The comparison ignores case, like Windows paths.
-            return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+            // The comparison ignores case, like Windows paths; the folder itself is not inside it.
+            return full.Length > root.Length && full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
         public static void EditVioletTool(Microsoft.Office.Interop.PowerPoint.Application myPPT)

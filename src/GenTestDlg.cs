@@ -522,7 +522,7 @@ namespace DrareNex
                     {
                         j = Range.Text.Length;
                     }
-                    Microsoft.Office.Interop.Word.Range r = SubRange(Range, i, j + cb.Length);
+                    Microsoft.Office.Interop.Word.Range r = SubRange(Range, i, Math.Min(j + cb.Length, Range.Text.Length));
                     // Replaces the whole tagged span with its inner text. The formatting is then
                     // applied to r, which now covers only that text.
                     r.Text = Range.Text.Substring(i + ob.Length, j - i - ob.Length);

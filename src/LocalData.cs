@@ -215,7 +215,7 @@ namespace DrareNex
 			media.SetAttribute("height", h.ToString());
 			if (autoPlay) media.SetAttribute("autoPlay", "true");
 			if (hideCtrl) media.SetAttribute("hideControl", "true");
-			media.SetAttribute("time", time.ToString());
+			media.SetAttribute("time", time.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			media.SetAttribute("url", flvFile);
 			item.AppendChild(media);
 			doc.Save(xvlFile);
@@ -230,7 +230,7 @@ namespace DrareNex
 			if (openFileDialog1.ShowDialog() != DialogResult.OK)
 				return;
 
-			InsertPicture(App, openFileDialog1.FileName, "", Path.GetExtension(openFileDialog1.FileName).Substring(1), "");
+			InsertPicture(App, openFileDialog1.FileName, "", Path.GetExtension(openFileDialog1.FileName).TrimStart('.').ToLower(), "");
 		}
 
 		private static void InsertMovieFile(Microsoft.Office.Interop.PowerPoint.Application App, string videoFilePath)
@@ -292,6 +292,7 @@ namespace DrareNex
 				string linkFileName = linkname != "" ? Path.GetFileName(linkname) : "";
 				if (linkFileName != "")
 				{
+					Directory.CreateDirectory(GetDataPath(App.ActivePresentation));
 					string newFile = GetDataPath(App.ActivePresentation) + "\\" + linkFileName;
 					File.Copy(filename, newFile, true);
 					filename = newFile;
@@ -363,10 +364,13 @@ namespace DrareNex
 				if (filename.StartsWith("http://"))
 				{
 					string _filename = filename.Substring(filename.LastIndexOf('/') + 1);
-					string temp = Path.GetTempFileName() + "." + type;
+					string temp = Path.GetTempPath() + Path.GetRandomFileName() + "." + type;
 					DownloadDlg form = new DownloadDlg(filename, temp, "");
 					if (form.ShowDialog() != DialogResult.OK)
+					{
+						File.Delete(temp);
 						return;
+					}
 					InsertPicture(App, temp, extra, type, _filename);
 					File.Delete(temp);
 				}
@@ -384,10 +388,13 @@ namespace DrareNex
 			string _filename = m.Success ? m.Groups[1].Value : "";
 
 			string type = url.Substring(url.LastIndexOf('.') + 1).ToLower();
-			string temp = Path.GetTempFileName() + "." + type;
+			string temp = Path.GetTempPath() + Path.GetRandomFileName() + "." + type;
 			DownloadDlg form = new DownloadDlg(url, temp, "");
 			if (form.ShowDialog() != DialogResult.OK)
+			{
+				File.Delete(temp);
 				return;
+			}
 
 			InsertPicture(App, temp, "", type, _filename);
 			File.Delete(temp);
@@ -399,10 +406,13 @@ namespace DrareNex
 			if (result == 1)
 			{
 				string url = "http://api.lessonportal.example/resource/download/" + Utils.processOutput;
-				string temp = Path.GetTempFileName() + ".thmx";
+				string temp = Path.GetTempPath() + Path.GetRandomFileName() + ".thmx";
 				DownloadDlg form = new DownloadDlg(url, temp, DrareNex.VioletRibbon.usersession);
 				if (form.ShowDialog() != DialogResult.OK)
+				{
+					File.Delete(temp);
 					return;
+				}
 
 				App.ActivePresentation.ApplyTheme(temp);
 				File.Delete(temp);
@@ -517,6 +527,8 @@ namespace DrareNex
 			string fileName = currentPrs.FullName;
 			if (fileName.EndsWith(".ppt", StringComparison.OrdinalIgnoreCase))
 				fileName = fileName.Remove(fileName.Length - 4);
+			if (fileName.EndsWith(".pptx", StringComparison.OrdinalIgnoreCase))
+				fileName = fileName.Remove(fileName.Length - 5);
 
 			SaveFileDialog saveFileDialog1 = new SaveFileDialog();
 			saveFileDialog1.FileName = fileName + ".xvl";
@@ -600,7 +612,7 @@ namespace DrareNex
 							Utils.CopyFile(objFile, Path.Combine(dirPath, destFile));
 
 							if (Violet.Movie != destFile) {
-								Violet.Movie = destFile;
+								Violet.Movie = destFile + Utils.GetParams(Violet.Movie);
 								Violet.Base = dirName;
 							}
 

@@ -71,9 +71,9 @@ namespace DrareNex
 				if (!Directory.Exists(folder))
 					Directory.CreateDirectory(folder);
 				Utils.Run7Zip(tempFile, "x -y -o\"" + folder + "\"");
-				tempFile = Path.Combine(folder, xTaiLieu.GetAttribute("player"));
-				if (!IsInsideFolder(tempFile, folder) || !File.Exists(tempFile)) tempFile = Utils.FindPlayer(folder);
-				Pres = App.Presentations.Open(tempFile, Core.MsoTriState.msoTrue, Core.MsoTriState.msoTrue, Core.MsoTriState.msoTrue);
+				string playerFile = Path.Combine(folder, xTaiLieu.GetAttribute("player"));
+				if (!IsInsideFolder(playerFile, folder) || !File.Exists(playerFile)) playerFile = Utils.FindPlayer(folder);
+				Pres = App.Presentations.Open(playerFile, Core.MsoTriState.msoTrue, Core.MsoTriState.msoTrue, Core.MsoTriState.msoTrue);
 				LocalData.ChangeAbsoluteVioletBase(Pres, folder);
 			}
 			else Pres = App.Presentations.Open(tempFile, Core.MsoTriState.msoTrue, Core.MsoTriState.msoTrue, Core.MsoTriState.msoTrue);
@@ -257,7 +257,7 @@ namespace DrareNex
 				if (Pres.Saved == Core.MsoTriState.msoTrue) return; // No changes, return immediatly
 				Pres.Tags.Delete("SpaceId");
 				Pres.Save();
-				UploadPresent(Pres, url + "&fileid=" + fileId);
+				if (UploadPresent(Pres, url + "&fileid=" + fileId) == "") { Pres.Tags.Add("SpaceId", fileId); Pres.Saved = Core.MsoTriState.msoFalse; return; }
 			}
 			else // This is a new document, determine where to save
 			{
@@ -268,6 +268,7 @@ namespace DrareNex
 				if (!Directory.Exists(localPath)) Directory.CreateDirectory(localPath);
 				Pres.SaveAs(localFile);
 				fileId = UploadPresent(Pres, url + "&dir=" + output[1] + "&name=" + output[2]);
+				if (fileId == "") { Pres.Saved = Core.MsoTriState.msoFalse; return; }
 			}
 			Pres.Tags.Add("SpaceId", fileId);
 			Pres.Saved = Core.MsoTriState.msoTrue;
@@ -282,6 +283,7 @@ namespace DrareNex
 			UploadDlg frmUploader = new UploadDlg(saveRequest, uploadFile, "data");
 			frmUploader.ShowDialog();
 			File.Delete(saveFile);
+			if (uploadFile != saveFile) File.Delete(uploadFile);
 
 			XmlReader info = Utils.ParseXmlResponse(frmUploader.response);
 			return info != null ? info.GetAttribute("id") : "";
@@ -291,7 +293,7 @@ namespace DrareNex
 		public static string CreatePackageFile(string presentFile, string dataPath)
 		{
 			string infoFile = Utils.VioletPath + @"\Support\PkgInfo";
-			string tempFile = Path.GetTempFileName() + ".zip";
+			string tempFile = Path.GetTempPath() + Path.GetRandomFileName() + ".zip";
 			Utils.Run7Zip(presentFile, "a -tzip -r0 \"" + tempFile + "\" \"" + dataPath + "\" \"" + infoFile + "\"");
 			return tempFile;
 		}
@@ -307,6 +309,8 @@ namespace DrareNex
 				Match m = Regex.Match(line, @"^[0-9]+\-[0-9]+\-[0-9]+ [0-9]+:[0-9]+:[0-9]+ (.....) +([0-9]+) +([0-9]+)?  (.*)$");
 				if (m.Success && m.Groups[4].Value == "PkgInfo") isPackage = true;
 			}
+			Zip.WaitForExit();
+			Zip.Close();
 			if (!isPackage) return;
 
 			File.Delete(filename + ".zip");

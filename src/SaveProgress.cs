@@ -198,9 +198,9 @@ namespace DrareNex {
 				float x = 0;
 				float y = 0;
 				if(node.HasAttribute("left"))
-					x = float.Parse(node.GetAttribute("left"));
+					x = float.Parse(node.GetAttribute("left"), System.Globalization.CultureInfo.InvariantCulture);
 				if(node.HasAttribute("top"))
-					y = float.Parse(node.GetAttribute("top"));
+					y = float.Parse(node.GetAttribute("top"), System.Globalization.CultureInfo.InvariantCulture);
 				x = shape.Left + x * enlargeWidthRate;
 				y = shape.Top + y * enlargeHeightRate;
 				// A computed coordinate of 0 leaves the attribute as imported, or absent.
@@ -210,8 +210,8 @@ namespace DrareNex {
 					node.SetAttribute("top", Math.Round(y * scaley, 1).ToString());
 
 				if(node.HasAttribute("width") && node.HasAttribute("height")) {
-					float width = float.Parse(node.GetAttribute("width")) * enlargeWidthRate;
-					float height = float.Parse(node.GetAttribute("height")) * enlargeHeightRate;
+					float width = float.Parse(node.GetAttribute("width"), System.Globalization.CultureInfo.InvariantCulture) * enlargeWidthRate;
+					float height = float.Parse(node.GetAttribute("height"), System.Globalization.CultureInfo.InvariantCulture) * enlargeHeightRate;
 					node.SetAttribute("width", Math.Round(width * scalex, 1).ToString());
 					node.SetAttribute("height", Math.Round(height * scaley, 1).ToString());
 				}
@@ -219,9 +219,9 @@ namespace DrareNex {
 					float xscale = 100;
 					float yscale = 100;
 					if(node.HasAttribute("xscale"))
-						xscale = float.Parse(node.GetAttribute("xscale"));
+						xscale = float.Parse(node.GetAttribute("xscale"), System.Globalization.CultureInfo.InvariantCulture);
 					if(node.HasAttribute("yscale"))
-						yscale = float.Parse(node.GetAttribute("yscale"));
+						yscale = float.Parse(node.GetAttribute("yscale"), System.Globalization.CultureInfo.InvariantCulture);
 					xscale *= enlargeWidthRate;
 					yscale *= enlargeHeightRate;
 					// The 100-percent test is made on the enlarged value, before scalex/scaley is
@@ -640,9 +640,10 @@ namespace DrareNex {
 				node.SetAttribute("width", isSound ? "180" : Math.Round(shape.Width * scalex, 1).ToString());
 				node.SetAttribute("height", Math.Round(shape.Height * scaley, 1).ToString());
 				node.SetAttribute("url", dataDir + "\\" + fileName);
-				// Set only for converted videos. The playing time is read from the converted file.
+				// Set only for converted videos. The playing time is read from the converted file,
+				// or from the earlier identical file that the node now points at.
 				if(bAddFileToList) {
-					node.SetAttribute("time", Utils.FFMpegGetVideoTime(infoFile).ToString());
+					node.SetAttribute("time", Utils.FFMpegGetVideoTime(dataPath + fileName).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					node.SetAttribute("hideControl", "true");
 					if(shape.AnimationSettings.Animate == Microsoft.Office.Core.MsoTriState.msoTrue)
 						node.SetAttribute("autoPlay", "true");

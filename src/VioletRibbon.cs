@@ -66,9 +66,9 @@ namespace DrareNex
 				if (currentVersion.CompareTo(newVersion) < 0)
 				{
 					newestVersion = newVersion;
-					if (newLevel >= 1) RequireUpdate(1);
+					if (newLevel >= 1) RequireUpdate(newLevel == 2 ? 2 : 1);
 					if (newLevel == 2) violetLocked = true;
-					ribbon.InvalidateControl("Update");
+					if (ribbon != null) ribbon.InvalidateControl("Update");
 				}
 			} catch {}
 		}
@@ -87,7 +87,9 @@ namespace DrareNex
 		{
 			IWin32Window winWrapper = new WindowWrapper(new IntPtr(addin.Application.ActiveWindow.HWND));
 
-			string destFileName = Path.GetTempPath() + @"Violet_Setup.exe";
+			string destFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(destFolder);
+			string destFileName = Path.Combine(destFolder, @"Violet_Setup.exe");
 			DownloadDlg dlg = new DownloadDlg(upgrateSetupUrl, destFileName, "");
 			if (dlg.ShowDialog(winWrapper) == DialogResult.OK)
 			{
@@ -100,7 +102,7 @@ namespace DrareNex
 				}
 			}
 
-			if (File.Exists(destFileName)) File.Delete(destFileName);
+			Directory.Delete(destFolder, true);
 		}
 
 		//------ Action -------
@@ -314,10 +316,10 @@ namespace DrareNex
 			else
 			{
 				string tmp = Path.GetTempFileName();
-				WebClient webClient = new WebClient();
-				webClient.DownloadFile("http://d2.portal.example/uploads/thumbnails/avatar/" + userData.GetAttribute("avatar"), tmp);
 				try
 				{
+					using (WebClient webClient = new WebClient())
+						webClient.DownloadFile("http://d2.portal.example/uploads/thumbnails/avatar/" + userData.GetAttribute("avatar"), tmp);
 					var img = new Bitmap(tmp);
 					bubmp.DrawImage(img, 0, 0, 32, 32);
 					img.Dispose();
@@ -327,6 +329,7 @@ namespace DrareNex
 			}
 
 			if (unreadMsg > 0) bubmp.DrawImage(Properties.Resources.Icon_Letter, 16, 18, 16, 14);
+			bubmp.Dispose();
 
 			updateUserButtons();
 			keepAliveTimer.Start();
@@ -343,6 +346,7 @@ namespace DrareNex
 			Utils.RequestApi("user/logout", true);
 			username = "";
 			userid = "";
+			usersession = "";
 			userbmpavatar = null;
 			keepAliveTimer.Stop();
 		}
@@ -412,10 +416,10 @@ namespace DrareNex
 				if (xmlRef.GetAttribute("type") == "separator") strWriter.Append("<menuSeparator id=\"MenuRefSep" + index + "\" />");
 				else
 				{
-					var name = xmlRef.GetAttribute("label");
-					var tips = xmlRef.GetAttribute("desc");
-					var link = xmlRef.GetAttribute("url");
-					var icon = violetPath + @"\Lecture\Plugin\RefIcons\" + xmlRef.GetAttribute("icon");
+					var name = System.Security.SecurityElement.Escape(xmlRef.GetAttribute("label"));
+					var tips = System.Security.SecurityElement.Escape(xmlRef.GetAttribute("desc"));
+					var link = System.Security.SecurityElement.Escape(xmlRef.GetAttribute("url"));
+					var icon = System.Security.SecurityElement.Escape(violetPath + @"\Lecture\Plugin\RefIcons\" + xmlRef.GetAttribute("icon"));
 					strWriter.Append("<button id=\"RefItem" + index + "\" label=\"" + name + "\" image=\"" + icon + "\" tag=\"" + link + "\" screentip=\"" + tips + "\" onAction=\"onRefWebsiteClick\" />");
 				}
 			}
@@ -476,7 +480,7 @@ namespace DrareNex
 		public void Ribbon_Load(IRibbonUI ribbonUI)
 		{
 			this.ribbon = ribbonUI;
-			
+			if (newestVersion != null) ribbon.InvalidateControl("Update");
 		}
 
 		private static string GetResourceText(string resourceName)

@@ -21,6 +21,7 @@ namespace DrareNex.Tests
 		public static string Root, Violet, Data;
 		public static ConcurrentQueue<string> Shown = new ConcurrentQueue<string>();
 		public static Func<string, DialogResult> Answer = text => DialogResult.Yes;
+		public static string Pick;  // the file that a file dialog is given
 		static System.Threading.Timer answerer;
 
 		static Env()
@@ -59,6 +60,7 @@ namespace DrareNex.Tests
 			GC.WaitForPendingFinalizers();
 			VioletRibbon.username = VioletRibbon.userid = VioletRibbon.usersession = "";
 			Answer = text => DialogResult.Yes;
+			Pick = null;
 			TakeShown();
 		}
 
@@ -90,7 +92,8 @@ namespace DrareNex.Tests
 
 		public static string EditorLog { get { string f = Path.Combine(Violet, "editor.log"); return File.Exists(f) ? File.ReadAllText(f) : ""; } }
 
-		// A message box gets Answer(its text), and its text is kept in Shown; a dialog its default button.
+		// A message box gets Answer(its text), and its text is kept in Shown; a dialog its default
+		// button, a file dialog with Pick as its file name.
 		static void AnswerForms()
 		{
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
@@ -100,7 +103,11 @@ namespace DrareNex.Tests
 				FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				Shown.Enqueue(text != null ? (string)text.GetValue(form) : form.Text);
 				if (text != null) form.BeginInvoke((Action)(() => form.DialogResult = Answer((string)text.GetValue(form))));
-				else if (form.AcceptButton != null) form.BeginInvoke((Action)(() => ((Button)form.AcceptButton).PerformClick()));
+				else if (form.AcceptButton != null) form.BeginInvoke((Action)(() =>
+				{
+					if (Pick != null) foreach (var name in form.Controls.OfType<ComboBox>().Where(c => c.DropDownStyle == ComboBoxStyle.DropDown)) name.Text = Pick;
+					((Button)form.AcceptButton).PerformClick();
+				}));
 			}
 		}
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
@@ -63,6 +64,7 @@ namespace DrareNex.Tests
 		{
 			File.Copy(Path.Combine(Env.Violet, "ViOLET.exe"), Path.Combine(Env.Data, "Violet_Setup.exe"), true);
 			File.WriteAllText(Path.Combine(Env.Data, "release.txt"), "version=9.1\nlevel=1\nsetup=Violet_Setup.exe\n");
+			string userSetup = Path.Combine(Path.GetTempPath(), "Violet_Setup.exe");
 			try
 			{
 				Env.Answer = text => text.StartsWith("Đã có phiên bản mới") ? DialogResult.No : DialogResult.Yes;
@@ -73,14 +75,18 @@ namespace DrareNex.Tests
 				Assert.True(ribbon.getUpdateVisible(new Control("Update")));
 				Env.Until(() => false, 1);  // the window settles after the prompt closes
 
+				// The setup is fetched into a folder of its own: a user's file of that name stays.
+				File.WriteAllText(userSetup, "mine");
+				var folders = Directory.GetDirectories(Path.GetTempPath()).OrderBy(d => d).ToList();
 				ribbon.onUpdateSoftware(new Control("Update"));
 				var shown = Env.TakeShown();
 				Assert.Contains("Bạn có muốn nâng cấp từ phiên bản Violet 1.8 lên thành Violet 9.1 không?", shown);
 				Assert.Contains(shown, t => t.StartsWith("Đã cài đặt xong phiên bản Violet 9.1"));
 				Assert.False(ribbon.getUpdateVisible(new Control("Update")));
-				Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "Violet_Setup.exe")));
+				Assert.Equal("mine", File.ReadAllText(userSetup));
+				Assert.Equal(folders, Directory.GetDirectories(Path.GetTempPath()).OrderBy(d => d));
 			}
-			finally { File.Delete(Path.Combine(Env.Data, "release.txt")); }
+			finally { File.Delete(Path.Combine(Env.Data, "release.txt")); File.Delete(userSetup); }
 		}
 
 		[Fact]
@@ -127,6 +133,13 @@ namespace DrareNex.Tests
 			Assert.True(app2.ActivePresentation != null, string.Join(" | ", Env.Shown));
 			Assert.Equal(id, app2.ActivePresentation.Tags["SpaceId"]);
 			LocalData.InsertPicture(app2, Swf(Env.Temp()), "", "swf", "");
+			// A save that the portal does not take leaves the changes to be saved again.
+			var proxy = WebRequest.DefaultWebProxy;
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
+			RemoteData.SpaceSave(app2.ActivePresentation);
+			WebRequest.DefaultWebProxy = proxy;
+			Assert.Contains("Yêu cầu gửi lên máy chủ không thành công", Env.TakeShown());
+			Assert.Equal(MsoTriState.msoFalse, app2.ActivePresentation.Saved);
 			RemoteData.SpaceSave(app2.ActivePresentation);
 			string downPath = Path.Combine(Path.GetTempPath(), "vspace_" + id);
 			Directory.Delete(downPath, true);
@@ -190,6 +203,10 @@ namespace DrareNex.Tests
 			string movie = Flash(opened, 2).Movie;
 			Assert.StartsWith("file:///", movie);
 			Assert.True(File.Exists(movie.Substring(8)));
+			// The downloaded package goes; the lecture opened from it stays.
+			string folder = Path.GetTempPath() + movie.Substring(8 + Path.GetTempPath().Length).Split('/')[0];
+			Assert.False(File.Exists(folder + ".tmp"));
+			Assert.NotNull(Utils.FindPlayer(folder));
 		}
 
 		[Fact]
@@ -211,6 +228,13 @@ namespace DrareNex.Tests
 			ribbon.onButtonsClick(new Control("ThemeLib"));
 			pres.Save();
 			Assert.Contains("Theme=\"dGhlbWU=\"", File.ReadAllText(pres.FullName));
+
+			// A video from the library goes into the data folder, which it makes.
+			File.Copy(Env.Video("clip.mp4"), Path.Combine(Env.Data, "web", "space.example", "u7", "clip.mp4"), true);
+			Env.Editor("http://space.example/u7/clip.mp4");
+			ribbon.onButtonsClick(new Control("Library"));
+			Assert.True(File.Exists(Path.Combine(pres.Path, "Lesson_data", "clip.mp4")), string.Join(" | ", Env.Shown));
+			Assert.Equal(MsoShapeType.msoMedia, Shape(pres, 3).Type);
 		}
 
 		[Fact]
@@ -241,6 +265,11 @@ namespace DrareNex.Tests
 			Assert.Equal(new[] { "666", "374" }, new[] { media.GetAttribute("width"), media.GetAttribute("height") });
 			Assert.Equal("Data\\quay.mp4", media.GetAttribute("url"));
 			Assert.StartsWith("Lesson_data\\Package - quay\\Player.swf?nobkgnd=true&xvlcontent=", Flash(pres, 2).Movie);
+
+			// Picked in the ribbon's dialog, whatever the case of its extension.
+			Env.Pick = Env.Video("CLIP.MP4");
+			Env.Ribbon(pres.Application).onButtonsClick(new Control("InsertMovie"));
+			Assert.Equal(MsoShapeType.msoMedia, Shape(pres, 3).Type);
 		}
 
 		static XmlDocument Load(string file)
@@ -326,6 +355,13 @@ namespace DrareNex.Tests
 			Assert.Equal(2, lecture.ChildNodes[2].ChildNodes.Count);
 			Assert.Equal("Ôn tập các số từ không đến mười", lecture.ChildNodes[2].FirstChild.FirstChild.InnerText);
 			Assert.True(File.Exists(Path.Combine(dir, "Bai files", "background.jpg")));
+
+			// The same movie twice shares one converted file, and both keep its playing time.
+			string movie = "<Shape Type=\"msoMedia\" MediaType=\"ppMediaTypeMovie\" Width=\"320\" Height=\"240\" LinkFormat.SourceFullName=\"" + Env.Video("clip.mp4") + "\"/>";
+			Progress(false).SaveToXVL(Env.Open("<Slide>" + movie + movie + "</Slide>"), dir + "\\Phim.xvl", false);
+			var media = Load(Path.Combine(dir, "Phim.xvl")).SelectNodes("//MEDIA").Cast<XmlElement>().ToList();
+			Assert.Equal(media[0].GetAttribute("url"), media[1].GetAttribute("url"));
+			Assert.Equal(new[] { "1", "1" }, media.Select(m => m.GetAttribute("time")));
 		}
 
 		[Fact]

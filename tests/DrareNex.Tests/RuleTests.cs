@@ -41,8 +41,11 @@ namespace DrareNex.Tests
 			Write(Path.Combine(violet, "Support", "ffmpeg.exe"), "#!/bin/sh\ncat \"" + output + "\" >&2\n");
 			System.Diagnostics.Process.Start("chmod", "+x \"" + violet + "/Support/ffmpeg.exe\"").WaitForExit();
 			Env.Register(violet);
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
 			try
 			{
+				// Read alike where a comma separates decimals, as in Vietnamese.
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("vi-VN");
 				File.WriteAllText(output, "Input #0, flv, from 'a.flv':\n  Duration: 00:01:30.50, start: 0.000000, bitrate: 200 kb/s\n    Stream #0.0: Video: flv, yuv420p, 640x480, 25.00 tb(r)\n");
 				int width = 0, height = 0;
 				Utils.FFMpegGetVideoSize("a.flv", ref width, ref height);
@@ -55,7 +58,7 @@ namespace DrareNex.Tests
 				Assert.Equal(0f, Utils.FFMpegGetVideoTime("a.txt"));
 				Assert.Equal(new[] { 7, 480 }, new[] { width, height });
 			}
-			finally { Env.Register(); }
+			finally { Env.Register(); System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
 		}
 
 		[Fact]
@@ -121,8 +124,9 @@ namespace DrareNex.Tests
 		{
 			var pres = Env.Open("<Slide><Shape " + Flash + " Movie=\"Lesson_data\\hoa.swf\" Base=\"Lesson_data\"/>"
 				+ "<Shape " + Flash + " Movie=\"Lesson_data\\Pkg\\Player.swf?nobkgnd=true\" Base=\"Lesson_data\\Pkg\"/>"
-				+ "<Shape Type=\"msoMedia\" MediaType=\"ppMediaTypeMovie\" LinkFormat.SourceFullName=\"Lesson_data\\clip.mp4\"/></Slide>");
-			foreach (string file in new[] { "hoa.swf", "Pkg/Player.swf", "Pkg/Scenario.xvl", "clip.mp4" }) Write(Path.Combine(pres.Path, "Lesson_data", file), file);
+				+ "<Shape Type=\"msoMedia\" MediaType=\"ppMediaTypeMovie\" LinkFormat.SourceFullName=\"Lesson_data\\clip.mp4\"/>"
+				+ "<Shape " + Flash + " Movie=\"Lesson_data\\bay.swf?_startFrame=5\" Base=\"Lesson_data\"/></Slide>");
+			foreach (string file in new[] { "hoa.swf", "Pkg/Player.swf", "Pkg/Scenario.xvl", "clip.mp4", "bay.swf" }) Write(Path.Combine(pres.Path, "Lesson_data", file), file);
 			pres.Saved = MsoTriState.msoTrue;
 			string dest = Env.Temp();
 			LocalData.ChangeVioletBase(pres, pres.Path, dest + "\\Moi.pptx");
@@ -131,6 +135,7 @@ namespace DrareNex.Tests
 			Assert.Equal(new[] { "Moi_data\\hoa.swf", "Moi_data" }, new[] { flash(1).Movie, flash(1).Base });
 			Assert.Equal(new[] { "Moi_data\\Pkg\\Player.swf?nobkgnd=true", "Moi_data\\Pkg" }, new[] { flash(2).Movie, flash(2).Base });
 			Assert.Equal("Moi_data\\clip.mp4", shapes[3].LinkFormat.SourceFullName);
+			Assert.Equal("Moi_data\\bay.swf?_startFrame=5", flash(4).Movie);
 			foreach (string file in new[] { "hoa.swf", "Pkg/Scenario.xvl", "clip.mp4" }) Assert.True(File.Exists(Path.Combine(dest, "Moi_data", file)), file);
 			Assert.Equal(MsoTriState.msoFalse, pres.Saved);
 
@@ -208,6 +213,11 @@ namespace DrareNex.Tests
 			GenTestDlg.RenderHTML(range);
 			Assert.Equal("E=mc<sup>2</sup> và H<sub>2</sub>O.", range.Text);
 			Assert.Equal("5,6", GenTestDlg.GetTestIdList(new XmlDocument { InnerXml = "<t><q Id=\"5\"/><q Id=\"6\"/></t>" }.DocumentElement));
+
+			// An opening tag with no closing tag runs to the end of its text; what follows stays.
+			text = Generate("<test><q Id=\"7\" Type=\"true-false\" Question=\"Số 15 &lt;i&gt;chia hết cho 3.\" Result=\"true\"/><q Id=\"8\" Type=\"true-false\" Question=\"Số 16 chia hết cho 4.\" Result=\"false\"/></test>", out doc);
+			Assert.Contains("Câu 1: Số 15 chia hết cho 3.\rA.  Đúng", text);
+			Assert.Contains("Câu 2: Số 16 chia hết cho 4.\rA.  Đúng", text);
 		}
 	}
 }
