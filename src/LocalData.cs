@@ -48,10 +48,10 @@ namespace DrareNex
 		}
 
 		private static void InsertShockwave(Microsoft.Office.Interop.PowerPoint.Application App, string movie_prop, string base_prop) {
-			Microsoft.Office.Interop.PowerPoint.Master mac = App.ActivePresentation.SlideMaster;
+			Microsoft.Office.Interop.PowerPoint.Master master = App.ActivePresentation.SlideMaster;
 			SlideRange CurrentSlide = App.ActiveWindow.Selection.SlideRange;
 			Microsoft.Office.Interop.PowerPoint.Shape shape = CurrentSlide.Shapes.AddOLEObject(
-				(mac.Width - 640f)/2, (mac.Height - 480f)/2, 640f, 480f,
+				(master.Width - 640f)/2, (master.Height - 480f)/2, 640f, 480f,
 				"ShockwaveFlash.ShockwaveFlash.10", "", Microsoft.Office.Core.MsoTriState.msoFalse,
 				"", 0, "", Microsoft.Office.Core.MsoTriState.msoFalse);
 			ShockwaveFlashObjects.ShockwaveFlash Violet = (ShockwaveFlashObjects.ShockwaveFlash)shape.OLEFormat.Object;
@@ -239,9 +239,9 @@ namespace DrareNex
 			IWin32Window window = new WindowWrapper((IntPtr)App.ActiveWindow.HWND);
 			string format = Path.GetExtension(videoFilePath).ToLower();
 			string filename = Path.GetFileNameWithoutExtension(videoFilePath);
-			VideoFormat VideoFormAt = new VideoFormat();
-			VideoFormAt.format = format;
-			if (VideoFormAt.ShowDialog(window) != DialogResult.OK)
+			VideoFormat dlgFormat = new VideoFormat();
+			dlgFormat.format = format;
+			if (dlgFormat.ShowDialog(window) != DialogResult.OK)
 				return;
 
 			//create package dir
@@ -251,7 +251,7 @@ namespace DrareNex
 			string DataPath = PackagePath + "\\Data";
 
 			//convert video
-			string videoExt = VideoFormAt.format;
+			string videoExt = dlgFormat.format;
 			string flvFilePath = DataPath + "\\" + filename + videoExt;
 			if (!Directory.Exists(PackagePath))
 				Directory.CreateDirectory(PackagePath);
@@ -271,7 +271,7 @@ namespace DrareNex
 
 			//write video xvl file
 			File.Copy(Utils.VioletPath + "\\Frame\\Player.swf", PackagePath + "\\Player.swf", true);
-			WriteVideoXVL(PackagePath + "\\Scenario.xvl", "Data\\" + filename + videoExt, videoFilePath, VideoFormAt.autoPlay, VideoFormAt.hideCtrl);
+			WriteVideoXVL(PackagePath + "\\Scenario.xvl", "Data\\" + filename + videoExt, videoFilePath, dlgFormat.autoPlay, dlgFormat.hideCtrl);
 
 			InsertVioletPackage(App, BaseDir);
 		}
@@ -299,18 +299,18 @@ namespace DrareNex
 				}
 
 				SlideRange CurrentSlide = App.ActiveWindow.Selection.SlideRange;
-				Master mac = App.ActivePresentation.SlideMaster;
+				Master master = App.ActivePresentation.SlideMaster;
 				int width = 400, height = 300;
 				Utils.FFMpegGetVideoSize(filename, ref width, ref height);
 
 				float w = Math.Max(height / 3 * 4, width);
 				float h = Math.Max(width / 4 * 3, height);
-				float r = Math.Min(1f, Math.Min(mac.Width / w, mac.Height / h));
+				float r = Math.Min(1f, Math.Min(master.Width / w, master.Height / h));
 				try
 				{
 					Microsoft.Office.Interop.PowerPoint.Shape shape = CurrentSlide.Shapes.AddMediaObject(filename, 0f, 0f, w * r, h * r);
-					shape.Left = (mac.Width - shape.Width) / 2;
-					shape.Top = (mac.Height - shape.Height) / 2;
+					shape.Left = (master.Width - shape.Width) / 2;
+					shape.Top = (master.Height - shape.Height) / 2;
 
 					if (MessageBox.Show("Bạn có muốn video này tự động chạy ngay khi mở slide, mà không cần phải click chuột?",
 							"Thiết lập", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
@@ -328,14 +328,14 @@ namespace DrareNex
 			else
 			{
 				SlideRange CurrentSlide = App.ActiveWindow.Selection.SlideRange;
-				Master mac = App.ActivePresentation.SlideMaster;
+				Master master = App.ActivePresentation.SlideMaster;
 				System.Drawing.Image image = new Bitmap(filename);
-				float r = Math.Min(1f, Math.Min(mac.Width / image.Width, mac.Height / image.Height));
+				float r = Math.Min(1f, Math.Min(master.Width / image.Width, master.Height / image.Height));
 				int w = (int)(r * image.Width);
 				int h = (int)(r * image.Height);
 				CurrentSlide.Shapes.AddPicture(filename,
 					MsoTriState.msoFalse, MsoTriState.msoTrue,
-					(mac.Width - w) / 2, (mac.Height - h) / 2, w, h);
+					(master.Width - w) / 2, (master.Height - h) / 2, w, h);
 				image.Dispose();
 			}
 		}
@@ -443,9 +443,9 @@ namespace DrareNex
 		//VIOLET
 		public static void InsertVioletTool(Microsoft.Office.Interop.PowerPoint.Application App, string plgName)
 		{
-			Microsoft.Office.Interop.PowerPoint.Presentation USERPRS = App.ActivePresentation;
-			string dirPath = GetDataPath(USERPRS) + "\\Violet Package ";
-			string BaseDir = GetBaseDir(USERPRS) + "\\Violet Package ";
+			Microsoft.Office.Interop.PowerPoint.Presentation Pres = App.ActivePresentation;
+			string dirPath = GetDataPath(Pres) + "\\Violet Package ";
+			string BaseDir = GetBaseDir(Pres) + "\\Violet Package ";
 
 			int i = 1;
 			while (Directory.Exists(dirPath + i)) ++i;

@@ -26,7 +26,7 @@ namespace DrareNex
 		public Version newestVersion, currentVersion;
 		public int scoType = 1;
 		public bool scoZip = true;
-		public string upgrateSetupUrl = "";
+		public string upgradeSetupUrl = "";
 
 		//------ License and Update -------
 
@@ -59,7 +59,7 @@ namespace DrareNex
 					var di = str.Split('=');
 					if (di[0] == "product_version") newVersion = new Version(di[1]);
 					if (di[0] == "update_level") newLevel = int.Parse(di[1]);
-					if (di[0] == "update_setup_url") upgrateSetupUrl = di[1];
+					if (di[0] == "update_setup_url") upgradeSetupUrl = di[1];
 					if (di[0] == "allow_log") allowLog = di[1];
 				}
 
@@ -90,7 +90,7 @@ namespace DrareNex
 			string destFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			Directory.CreateDirectory(destFolder);
 			string destFileName = Path.Combine(destFolder, @"Violet_Setup.exe");
-			DownloadDlg dlg = new DownloadDlg(upgrateSetupUrl, destFileName, "");
+			DownloadDlg dlg = new DownloadDlg(upgradeSetupUrl, destFileName, "");
 			if (dlg.ShowDialog(winWrapper) == DialogResult.OK)
 			{
 				if (Utils.ShellExecute(destFileName, "/silent") == 0)
@@ -306,12 +306,12 @@ namespace DrareNex
 			unreadMsg = int.Parse(userData.GetAttribute("unread"));
 
 			userbmpavatar = new Bitmap(32, 32);
-			var bubmp = Graphics.FromImage(userbmpavatar);
+			var graphics = Graphics.FromImage(userbmpavatar);
 
 			if (userData.GetAttribute("avatar") == "")
 			{
-				if (usergender == "male") bubmp.DrawImage(Properties.Resources.Icon_AvatarMale, 0, 0, 32, 32);
-				else bubmp.DrawImage(Properties.Resources.Icon_AvatarFemale, 0, 0, 32, 32);
+				if (usergender == "male") graphics.DrawImage(Properties.Resources.Icon_AvatarMale, 0, 0, 32, 32);
+				else graphics.DrawImage(Properties.Resources.Icon_AvatarFemale, 0, 0, 32, 32);
 			}
 			else
 			{
@@ -321,15 +321,15 @@ namespace DrareNex
 					using (WebClient webClient = new WebClient())
 						webClient.DownloadFile("http://d2.portal.example/uploads/thumbnails/avatar/" + userData.GetAttribute("avatar"), tmp);
 					var img = new Bitmap(tmp);
-					bubmp.DrawImage(img, 0, 0, 32, 32);
+					graphics.DrawImage(img, 0, 0, 32, 32);
 					img.Dispose();
 				}
 				catch { }
 				File.Delete(tmp);
 			}
 
-			if (unreadMsg > 0) bubmp.DrawImage(Properties.Resources.Icon_Letter, 16, 18, 16, 14);
-			bubmp.Dispose();
+			if (unreadMsg > 0) graphics.DrawImage(Properties.Resources.Icon_Letter, 16, 18, 16, 14);
+			graphics.Dispose();
 
 			updateUserButtons();
 			keepAliveTimer.Start();
