@@ -527,13 +527,13 @@ namespace DrareNex
             if (1 != RunPluginEditor("Library", ""))
                 return;
             String returnFile = EmbedViolet.processOutput;
-            String pageBreak = "";
+            String vars = "";
             // Output "C:\Lib\a.swf|5" splits into the path "C:\Lib\a.swf" and vars
             // "?_startFrame=5". Without a "|", vars stays empty.
             int pos = returnFile.IndexOf("|");
             if (pos != -1)
             {
-                pageBreak = "?_startFrame=" + returnFile.Substring(pos + 1);
+                vars = "?_startFrame=" + returnFile.Substring(pos + 1);
                 returnFile = returnFile.Remove(pos);                
             }
             String type = returnFile.Substring(returnFile.LastIndexOf('.') + 1).ToLower();
@@ -543,12 +543,12 @@ namespace DrareNex
                 WebClient webClient = new WebClient();
                 String tempFile = Path.GetTempPath() + Path.GetRandomFileName() + "." + type;
                 webClient.DownloadFile(returnFile, tempFile);
-                InsertPicture(myPPT, tempFile, pageBreak, type, destPath);
+                InsertPicture(myPPT, tempFile, vars, type, destPath);
                 File.Delete(tempFile);
             }
             else
             {
-                InsertPicture(myPPT, returnFile, pageBreak, type, destPath);
+                InsertPicture(myPPT, returnFile, vars, type, destPath);
             }
         }
 

@@ -837,9 +837,9 @@ namespace DrareNex
             {
                 XmlElement item = (XmlElement)node.ChildNodes[i];
                 Microsoft.Office.Interop.Word.Range Item = t.Cell(i + 1, 2).Range;
-                string LBreak = string.Format("{0}.", i + 1);
-                SetContent(Item, LBreak + " " + item.GetAttribute("Content"));
-                SubRange(Item, 0, LBreak.Length).Font.Bold = 1;
+                string ItemNo = string.Format("{0}.", i + 1);
+                SetContent(Item, ItemNo + " " + item.GetAttribute("Content"));
+                SubRange(Item, 0, ItemNo.Length).Font.Bold = 1;
                 Microsoft.Office.Interop.Word.Range OptionsR = t.Cell(i + 1, 3).Range;
                 GenOptionId(OptionsR, AnsNum, StartItem + i, int.Parse(item.GetAttribute("Result")), 'A');
                 OptionsR.ParagraphFormat.Alignment = WdParagraphAlignment.wdAlignParagraphRight;

@@ -547,7 +547,7 @@ namespace DrareNex
 			progress.videoExt = form.videoExt;
 			if (saveType == 1) {
 				progress.m_bAutoPack = true;
-				progress.m_nVersion = version;
+				progress.m_strVersion = version;
 			}
 			progress.Show(window);
 			progress.SaveToXVL(currentPrs, saveFileDialog1.FileName, createZip);

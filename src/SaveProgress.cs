@@ -14,7 +14,7 @@ using ShockwaveFlashObjects;
 namespace DrareNex {
 	public class SaveProgress : Form {
 		public bool m_bAutoPack;
-		public string m_nVersion = "";
+		public string m_strVersion = "";
 		public string videoExt;
 		public string imageExt;
 		private Dictionary<string, long> fileList;
@@ -745,8 +745,8 @@ namespace DrareNex {
 					return;
 				Process process = new Process();
 				process.StartInfo.FileName = Utils.VioletPath + @"\ViOLET.exe";
-				// Gives "/pack scormpak" or "/pack scormdir", followed by m_nVersion.
-				process.StartInfo.Arguments = "/pack scorm" + (createZip ? "pak" : "dir") + m_nVersion + " \""+ folder + title + "\" \"" + destFilePath + "\"";
+				// Gives "/pack scormpak" or "/pack scormdir", followed by m_strVersion.
+				process.StartInfo.Arguments = "/pack scorm" + (createZip ? "pak" : "dir") + m_strVersion + " \""+ folder + title + "\" \"" + destFilePath + "\"";
 				process.Start();
 				// The lecture and its data folder are deleted only after the packer exits.
 				process.WaitForExit();

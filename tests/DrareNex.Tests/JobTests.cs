@@ -336,7 +336,7 @@ namespace DrareNex.Tests
 			var doc = new XmlDocument();
 			doc.Load(Path.Combine(Utils.VioletPath, "Lecture", "Plugins.xml"));
 			SaveProgress.usingFileNode = (XmlElement)doc.DocumentElement.LastChild.ChildNodes[1];
-			var progress = new SaveProgress { imageExt = "png", videoExt = "mp4", m_bAutoPack = scorm, m_nVersion = scorm ? "1.2" : "" };
+			var progress = new SaveProgress { imageExt = "png", videoExt = "mp4", m_bAutoPack = scorm, m_strVersion = scorm ? "1.2" : "" };
 			progress.Show();
 			return progress;
 		}
