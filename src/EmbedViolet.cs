@@ -132,7 +132,7 @@ namespace DrareNex
             // The timer is kept in a static field so the one-shot timer is not collected before it
             // fires. A period of 0 means it fires once, 500 ms after the show starts, and ends the
             // show that was just opened on this slide.
-            viewTimer = new System.Threading.Timer((TimerCallback)delegate(Object t) { currentView.Exit(); }, null, 500, 0);
+            viewTimer = new System.Threading.Timer(delegate(Object t) { currentView.Exit(); }, null, 500, 0);
         }
 
         private static String GetDestPath(Microsoft.Office.Interop.PowerPoint.Application myPPT)

@@ -832,7 +832,7 @@ namespace DrareNex
             t.Columns[1].SetWidth(36, WdRulerStyle.wdAdjustSameWidth);
             // The question column takes what is left after 36 for the number column, an 18 margin
             // and 24 per option. With a 468 page width and 4 options this is 318.
-            t.Columns[2].SetWidth(PageWidth - 36 - 18 - 24 * (float)AnsNum, WdRulerStyle.wdAdjustSameWidth); // Dòng câu hỏi rất dài
+            t.Columns[2].SetWidth(PageWidth - 36 - 18 - 24 * AnsNum, WdRulerStyle.wdAdjustSameWidth); // Dòng câu hỏi rất dài
             for (int i = 0; i < ItemNum; i++)
             {
                 XmlElement item = (XmlElement)node.ChildNodes[i];

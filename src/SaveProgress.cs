@@ -180,8 +180,8 @@ namespace DrareNex {
 			// the shape's size in slide points, and scalex/scaley then map the result to the
 			// lecture page. For a 333-point-wide shape the rate is 0.5, so a child at left 100
 			// lands at shape.Left + 50.
-			float enlargeWidthRate = (float)shape.Width / 666;
-			float enlargeHeightRate = (float)shape.Height / 466;
+			float enlargeWidthRate = shape.Width / 666;
+			float enlargeHeightRate = shape.Height / 466;
 			XmlDocument srcDoc = new XmlDocument();
 			// With no resolver, loading the scenario never fetches external DTDs or entities.
 			srcDoc.XmlResolver = null;
@@ -232,13 +232,12 @@ namespace DrareNex {
 						node.SetAttribute("yscale", Math.Round(yscale * scaley, 1).ToString());
 				}
 				if(node.Name == "IMAGE" || node.Name == "MEDIA") {
-					XmlElement element = node;
-					string src = ResolveInFolder(strXVLPath, element.GetAttribute("url"));
+					string src = ResolveInFolder(strXVLPath, node.GetAttribute("url"));
 					string file = Path.GetFileName(src);
 					// Files with the same name from different sources overwrite each other in the
 					// data folder.
 					File.Copy(src, dataPath + file, true);
-					element.SetAttribute("url", dataDir + "\\" + file);
+					node.SetAttribute("url", dataDir + "\\" + file);
 				}
 				if(node.Name == "PLUGIN") {
 					string strName = node.FirstChild.Name;
@@ -264,8 +263,7 @@ namespace DrareNex {
 			}
 		}
 		private void ChangeXMLFileInfo(XmlElement node, string xvlPath, string infostr, string dataPath, string dataDir) {
-			string strInfo = infostr;
-			string[] strInfos = strInfo.Split(';');
+			string[] strInfos = infostr.Split(';');
 			foreach(string str in strInfos) {
 				// Each entry needs a '.', or strName[1] throws.
 				string[] strName = str.Split('.');
@@ -357,7 +355,7 @@ namespace DrareNex {
 			// Points to pixels at 4/3. A 3-point line gives 4, and a hidden line gives 0.
 			float lineWidth = ((int)shape.Line.Visible == -1) ? (float)(shape.Line.Weight * 4.0 / 3.0) : 0;
 			// Opacity as a percentage. A transparency of 0.25 gives 75, and a hidden fill gives 0.
-			float colorTrans = ((int)shape.Fill.Visible == -1) ? (float)(100 * (1 - shape.Fill.Transparency)) : 0;
+			float colorTrans = ((int)shape.Fill.Visible == -1) ? 100 * (1 - shape.Fill.Transparency) : 0;
 		
 			objNode.SetAttribute("type", shapeType.ToString());
 			objNode.SetAttribute("width", Math.Round(shape.Width * scalex, 1).ToString());
