@@ -316,10 +316,10 @@ namespace DrareNex {
 					BY = ((float[,])shape.Nodes[2].Points)[1, 2] - shape.Top;
 				}
 				else {
-					// -1 is msoTrue. A flipped line starts at the far edge. For example, a
+					// A flipped line starts at the far edge. For example, a
 					// horizontal flip puts the start at x = Width.
-					int h = ((int)shape.HorizontalFlip == -1) ? 1 : 0;
-					int v = ((int)shape.VerticalFlip == -1) ? 1 : 0;
+					int h = (shape.HorizontalFlip == Microsoft.Office.Core.MsoTriState.msoTrue) ? 1 : 0;
+					int v = (shape.VerticalFlip == Microsoft.Office.Core.MsoTriState.msoTrue) ? 1 : 0;
 					AX = shape.Width * h;
 					AY = shape.Height * v;
 					BX = shape.Width - AX;
@@ -353,9 +353,9 @@ namespace DrareNex {
 			}
 			
 			// Points to pixels at 4/3. A 3-point line gives 4, and a hidden line gives 0.
-			float lineWidth = ((int)shape.Line.Visible == -1) ? (float)(shape.Line.Weight * 4.0 / 3.0) : 0;
+			float lineWidth = (shape.Line.Visible == Microsoft.Office.Core.MsoTriState.msoTrue) ? (float)(shape.Line.Weight * 4.0 / 3.0) : 0;
 			// Opacity as a percentage. A transparency of 0.25 gives 75, and a hidden fill gives 0.
-			float colorTrans = ((int)shape.Fill.Visible == -1) ? 100 * (1 - shape.Fill.Transparency) : 0;
+			float colorTrans = (shape.Fill.Visible == Microsoft.Office.Core.MsoTriState.msoTrue) ? 100 * (1 - shape.Fill.Transparency) : 0;
 		
 			objNode.SetAttribute("type", shapeType.ToString());
 			objNode.SetAttribute("width", Math.Round(shape.Width * scalex, 1).ToString());
@@ -458,7 +458,7 @@ namespace DrareNex {
 				PowerPoint.Shape shape = shapes[j];
 				//Add TextBox;
 				if(shape.Type == Microsoft.Office.Core.MsoShapeType.msoTextBox ||
-				   shape.Type == Microsoft.Office.Core.MsoShapeType.msoPlaceholder && (int)shape.TextFrame.HasText == -1 ||
+				   shape.Type == Microsoft.Office.Core.MsoShapeType.msoPlaceholder && shape.TextFrame.HasText == Microsoft.Office.Core.MsoTriState.msoTrue ||
 				   shape.Type == Microsoft.Office.Core.MsoShapeType.msoAutoShape && shape.Fill.Visible == Microsoft.Office.Core.MsoTriState.msoFalse && shape.Line.Visible == Microsoft.Office.Core.MsoTriState.msoFalse) {
 				
 					if(i.Substring(0, 1) == "m" && shape.Type == Microsoft.Office.Core.MsoShapeType.msoPlaceholder) continue;
@@ -482,7 +482,7 @@ namespace DrareNex {
 					double lineSpace = (pageFormat.SpaceAfter + pageFormat.SpaceBefore) * fontSize;
 					// Drops the 7-character "ppAlign" prefix, so ppAlignCenter becomes "Center".
 					string align = pageFormat.Alignment.ToString().Substring(7);
-					bool hasBullet = (int)pageFormat.Bullet.Visible == -1 && pageFormat.Bullet.Type != Microsoft.Office.Interop.PowerPoint.PpBulletType.ppBulletNone;
+					bool hasBullet = pageFormat.Bullet.Visible == Microsoft.Office.Core.MsoTriState.msoTrue && pageFormat.Bullet.Type != Microsoft.Office.Interop.PowerPoint.PpBulletType.ppBulletNone;
 				
 					XmlElement textNode = doc.CreateElement("TEXT");
 					textNode.SetAttribute("left", Math.Round(shape.Left * scalex, 1).ToString());
@@ -493,11 +493,11 @@ namespace DrareNex {
 						textNode.SetAttribute("font", textRange.Font.NameAscii);
 					if(textRange.Font.Color.RGB != 0)
 						textNode.SetAttribute("color", RevertColor(textRange.Font.Color.RGB).ToString());
-					if((int)textRange.Font.Bold == -1)
+					if(textRange.Font.Bold == Microsoft.Office.Core.MsoTriState.msoTrue)
 						textNode.SetAttribute("bold", "true");
-					if((int)textRange.Font.Italic == -1)
+					if(textRange.Font.Italic == Microsoft.Office.Core.MsoTriState.msoTrue)
 						textNode.SetAttribute("italic", "true");
-					if((int)textRange.Font.Underline == -1)
+					if(textRange.Font.Underline == Microsoft.Office.Core.MsoTriState.msoTrue)
 						textNode.SetAttribute("underline", "true");
 					if(fontSize != 16)
 						textNode.SetAttribute("size", Math.Round(fontSize, 1).ToString());
@@ -519,10 +519,10 @@ namespace DrareNex {
 				      shape.Type == Microsoft.Office.Core.MsoShapeType.msoAutoShape && shape.AutoShapeType == Microsoft.Office.Core.MsoAutoShapeType.msoShapeOval ||
 				      shape.Type == Microsoft.Office.Core.MsoShapeType.msoAutoShape && shape.AutoShapeType == Microsoft.Office.Core.MsoAutoShapeType.msoShapeRoundedRectangle) {
 					//can be added as shape plugin
-					if((int)shape.Line.Pattern == -2 &&
-					   ((int)shape.Line.Style == -2 || shape.Line.Style == Microsoft.Office.Core.MsoLineStyle.msoLineSingle) &&
-					   ((int)shape.Line.DashStyle == -2 || shape.Line.DashStyle == Microsoft.Office.Core.MsoLineDashStyle.msoLineSolid) &&
-					   (int)shape.Fill.Pattern == -2 && (int)shape.Fill.GradientStyle == -2 && (int)shape.Fill.TextureType == -2 &&
+					if(shape.Line.Pattern == Microsoft.Office.Core.MsoPatternType.msoPatternMixed &&
+					   (shape.Line.Style == Microsoft.Office.Core.MsoLineStyle.msoLineStyleMixed || shape.Line.Style == Microsoft.Office.Core.MsoLineStyle.msoLineSingle) &&
+					   (shape.Line.DashStyle == Microsoft.Office.Core.MsoLineDashStyle.msoLineDashStyleMixed || shape.Line.DashStyle == Microsoft.Office.Core.MsoLineDashStyle.msoLineSolid) &&
+					   shape.Fill.Pattern == Microsoft.Office.Core.MsoPatternType.msoPatternMixed && shape.Fill.GradientStyle == Microsoft.Office.Core.MsoGradientStyle.msoGradientMixed && shape.Fill.TextureType == Microsoft.Office.Core.MsoTextureType.msoTextureTypeMixed &&
 					   (shape.Line.EndArrowheadStyle == Microsoft.Office.Core.MsoArrowheadStyle.msoArrowheadNone || shape.Line.EndArrowheadStyle == Microsoft.Office.Core.MsoArrowheadStyle.msoArrowheadTriangle) &&
 				       (shape.Line.BeginArrowheadStyle == Microsoft.Office.Core.MsoArrowheadStyle.msoArrowheadNone || shape.Line.BeginArrowheadStyle == Microsoft.Office.Core.MsoArrowheadStyle.msoArrowheadTriangle)) {
 						XmlElement pluginNode = doc.CreateElement("PLUGIN");
