@@ -34,7 +34,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J1_AddinLoadsTheRibbonAndEveryCallbackAnswers()
+		public void AddinLoadsTheRibbonAndEveryCallbackAnswers()
 		{
 			var app = Env.Open("<Slide/>").Application;
 			var ui = new RibbonUI();
@@ -60,7 +60,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J2_NewerVersionPromptsAndTheUpdateButtonInstallsIt()
+		public void NewerVersionPromptsAndTheUpdateButtonInstallsIt()
 		{
 			File.Copy(Path.Combine(Env.Violet, "ViOLET.exe"), Path.Combine(Env.Data, "Violet_Setup.exe"), true);
 			File.WriteAllText(Path.Combine(Env.Data, "release.txt"), "version=9.1\nlevel=1\nsetup=Violet_Setup.exe\n");
@@ -90,7 +90,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J3_LoginShowsTheUserThenContactAndLogout()
+		public void LoginShowsTheUserThenContactAndLogout()
 		{
 			Env.Picture(Path.Combine(Env.Data, "avatars", "a7.png"));
 			var ui = new RibbonUI();
@@ -111,7 +111,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J4_SpaceSaveOpenRoundTripsWithItsDataAndSavesLocally()
+		public void SpaceSaveOpenRoundTripsWithItsDataAndSavesLocally()
 		{
 			foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), "vspace_*")) Directory.Delete(dir, true);
 			VioletRibbon.userid = "7";
@@ -168,7 +168,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J5_PresInfoShowsTheLibraryInformation()
+		public void PresInfoShowsTheLibraryInformation()
 		{
 			var pres = Env.Open("<Slide/>");
 			var ribbon = Env.Ribbon(pres.Application);
@@ -180,7 +180,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J6_LectureSharedToTheLibraryOpensAgain()
+		public void LectureSharedToTheLibraryOpensAgain()
 		{
 			VioletRibbon.userid = "7";
 			var pres = Env.Open(TextSlides);
@@ -210,7 +210,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J7_MaterialSpaceAndThemeLibrariesInsert()
+		public void MaterialSpaceAndThemeLibrariesInsert()
 		{
 			VioletRibbon.username = "An";
 			var pres = Env.Open("<Slide/>");
@@ -238,7 +238,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J8_InsertFlashCopiesTheMovieIntoTheDataFolder()
+		public void InsertFlashCopiesTheMovieIntoTheDataFolder()
 		{
 			var pres = Env.Open("<Slide/>");
 			LocalData.InsertPicture(pres.Application, Swf(Env.Temp()), "", "swf", "");
@@ -249,7 +249,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J9_InsertMovieAsMediaOrAsAVioletPackage()
+		public void InsertMovieAsMediaOrAsAVioletPackage()
 		{
 			var pres = Env.Open("<Slide/>");
 			LocalData.InsertPicture(pres.Application, Env.Video("clip.mp4"), "", "mp4", "");
@@ -280,7 +280,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J10_InsertVioletPacksTheLecture()
+		public void InsertVioletPacksTheLecture()
 		{
 			var pres = Env.Open("<Slide/>");
 			string dir = Env.Temp();
@@ -294,7 +294,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J11_SearchInsertsTheFoundPicture()
+		public void SearchInsertsTheFoundPicture()
 		{
 			var pres = Env.Open("<Slide/>");
 			var ribbon = Env.Ribbon(pres.Application);
@@ -306,7 +306,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J12_VioletToolsAreAddedEditedAndDeleted()
+		public void VioletToolsAreAddedEditedAndDeleted()
 		{
 			var pres = Env.Open("<Slide/>");
 			var ribbon = Env.Ribbon(pres.Application);
@@ -342,7 +342,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J13_ExportWritesAVioletLecture()
+		public void ExportWritesAVioletLecture()
 		{
 			var pres = Env.Open(TextSlides);
 			Env.Answer = text => DialogResult.No;
@@ -365,7 +365,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J14_ScormExportMakesAZipWithItsManifest()
+		public void ScormExportMakesAZipWithItsManifest()
 		{
 			var pres = Env.Open(TextSlides);
 			string dir = Env.Temp();
@@ -380,7 +380,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J15_HelpMenuLinksAboutAndSupportTools()
+		public void HelpMenuLinksAboutAndSupportTools()
 		{
 			var ribbon = Env.Ribbon(Env.Open("<Slide/>").Application);
 			string menu = ribbon.GetRefContent(new Control("RefLink"));
@@ -394,7 +394,7 @@ namespace DrareNex.Tests
 		}
 
 		[Fact]
-		public void J16_GenTestWritesThePaperAndItsKey()
+		public void GenTestWritesThePaperAndItsKey()
 		{
 			var outline = new XmlDocument();
 			outline.Load(Path.Combine(Env.Root, "examples", "GenTest", "outline.xml"));
